@@ -1022,7 +1022,7 @@ namespace UtensilsPDN
     /// not thread-safe; each OnRender call replaces the generator for its thread.
     /// </summary>
     [ThreadStatic]
-    private static Random RandomNumber;
+    protected static Random RandomNumber;
 
     int instanceSeed;
     public int InstanceSeed { set { instanceSeed = value; } }
