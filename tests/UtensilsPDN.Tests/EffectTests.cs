@@ -36,6 +36,12 @@ namespace UtensilsPDN.Tests
 			};
 		}
 
+		// What Configure mode set for the control's key, or null.
+		internal static object ControlValue(ControlInfo ui, object id, ControlInfoPropertyNames key)
+		{
+			return ui.FindControlForPropertyName(id).ControlProperties.TryGetValue(key, out var v) ? v : null;
+		}
+
 		static void AssertRange<T>(ScalarProperty<T> p, T value, T min, T max) where T : IComparable<T>
 		{
 			Assert.Equal(new[] { value, min, max }, new[] { p.Value, p.MinValue, p.MaxValue });
@@ -75,8 +81,7 @@ namespace UtensilsPDN.Tests
 		{
 			var effect = NewEffect();
 			var ui = effect.CreateConfigUI(effect.CreatePropertyCollection());
-			Func<int, ControlInfoPropertyNames, object> value = (id, key) =>
-				ui.FindControlForPropertyName(id).ControlProperties.TryGetValue(key, out var v) ? v : null;
+			Func<int, ControlInfoPropertyNames, object> value = (id, key) => ControlValue(ui, id, key);
 
 			Assert.Equal("Amount", value(1, ControlInfoPropertyNames.DisplayName));
 			Assert.Equal("ColorWheel DropDown RadioButton",

@@ -160,8 +160,7 @@ namespace UtensilsPDN.Tests
 			}
 			configure.DoubleSliderUseExponentialScale = true;
 			configure.ConfigureDoubleSlider(5, "Slider");
-			Func<int, ControlInfoPropertyNames, object> value = (id, key) =>
-				configure.ControlInfo.FindControlForPropertyName(id).ControlProperties.TryGetValue(key, out var v) ? v : null;
+			Func<int, ControlInfoPropertyNames, object> value = (id, key) => EffectTests.ControlValue(configure.ControlInfo, id, key);
 
 			Assert.Equal(new object[] { "Prefix", string.Empty }, new[] { 0, 2 }.Select(id => value(id, ControlInfoPropertyNames.DisplayName)));
 			Assert.Equal(new object[] { "Suffix", null }, new[] { 1, 3 }.Select(id => value(id, ControlInfoPropertyNames.Description)));
