@@ -124,7 +124,11 @@ namespace UtensilsPDN
 		// name, or the first family when that one is not installed.
 		public void AddFontChooser(object name, FontFamily defaultValue)
 		{
-			FontFamily[] families = new InstalledFontCollection().Families;
+			FontFamily[] families;
+			using (InstalledFontCollection fonts = new InstalledFontCollection())
+			{
+				families = fonts.Families;
+			}
 			int defaultIndex = Array.FindIndex(families, family => family.Name == defaultValue.Name);
 			this.props.Add(new StaticListChoiceProperty(name, families, Math.Max(0, defaultIndex)));
 		}

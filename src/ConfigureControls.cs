@@ -182,7 +182,10 @@ namespace UtensilsPDN
 			// instance.
 			if (this.FontFamilies == null)
 			{
-				this.FontFamilies = new InstalledFontCollection().Families;
+				using (InstalledFontCollection fonts = new InstalledFontCollection())
+				{
+					this.FontFamilies = fonts.Families;
+				}
 			}
 			PropertyControlInfo ci = this.configUI.FindControlForPropertyName(name);
 			foreach (FontFamily value in this.FontFamilies)
