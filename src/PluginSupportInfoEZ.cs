@@ -22,9 +22,9 @@ namespace UtensilsPDN
     {
       get
       {
-        var copyrightAttrib = (AssemblyDescriptionAttribute)
-                              GetType().Assembly.GetCustomAttributes(typeof(AssemblyDescriptionAttribute), false)[0];
-        return copyrightAttrib.Description;
+        var descriptionAttrib = (AssemblyDescriptionAttribute)
+                                GetType().Assembly.GetCustomAttributes(typeof(AssemblyDescriptionAttribute), false)[0];
+        return descriptionAttrib.Description;
       }
     }
 
@@ -32,9 +32,9 @@ namespace UtensilsPDN
     {
       get
       {
-        var copyrightAttrib = (AssemblyProductAttribute)
-                              GetType().Assembly.GetCustomAttributes(typeof(AssemblyProductAttribute), false)[0];
-        return copyrightAttrib.Product;
+        var productAttrib = (AssemblyProductAttribute)
+                            GetType().Assembly.GetCustomAttributes(typeof(AssemblyProductAttribute), false)[0];
+        return productAttrib.Product;
       }
     }
 
