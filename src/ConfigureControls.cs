@@ -33,7 +33,7 @@ namespace UtensilsPDN
 			this.pbEffect = pbEffect;
 			// Every later Configure call edits this layout, so each property name passed in must
 			// exist in the collection given here.
-			this.configUI = PropertyBasedEffect.CreateDefaultConfigUI((IEnumerable<Property>)props);								
+			this.configUI = PropertyBasedEffect.CreateDefaultConfigUI(props);								
 
 			doubleSliderDecimalPlaces						= 2;
 			angleChooserDecimalPlaces						= 1;
@@ -114,8 +114,8 @@ namespace UtensilsPDN
 			// The underlay shows only the bounding rectangle of the current selection, so the pan
 			// point maps onto that area rather than the whole image.
 			Rectangle selection = this.pbEffect.EnvironmentParameters.GetSelection(this.pbEffect.EnvironmentParameters.SourceSurface.Bounds).GetBoundsInt();
-			ImageResource unitMapSourceValue = ImageResource.FromImage(this.pbEffect.EnvironmentParameters.SourceSurface.CreateAliasedBitmap(selection));
-			this.configUI.SetPropertyControlValue(name, ControlInfoPropertyNames.StaticImageUnderlay, unitMapSourceValue);
+			ImageResource underlayImage = ImageResource.FromImage(this.pbEffect.EnvironmentParameters.SourceSurface.CreateAliasedBitmap(selection));
+			this.configUI.SetPropertyControlValue(name, ControlInfoPropertyNames.StaticImageUnderlay, underlayImage);
 		}
 		
 		public void ConfigureTextBox(object name, string displayName)
