@@ -84,7 +84,6 @@ namespace UtensilsPDN
     // otherwise this returns null
     public PropertyCollection PropertyCollection
     {
-      // Only Add mode has a collection; in the other modes this returns null.
       get { return (mode == Mode.Add) ? addControls.PropertyCollection : null; }
     }
 
@@ -617,8 +616,7 @@ namespace UtensilsPDN
     {
       // Colours are turned into integers and use the Integer rule type, so a colour control is
       // matched by its integer value.
-      var colorInts = ColorBgraArrayToIntArray(values);
-      return AddNewMatchRule(MatchRuleType.Integer, control, colorInts);
+      return AddNewMatchRule(MatchRuleType.Integer, control, ColorBgraArrayToIntArray(values));
     }
     
     // This method creates an integer array containing the color RGB values of the input
@@ -975,9 +973,8 @@ namespace UtensilsPDN
     }
 
 
-    // ConfigureControls object contains a SliderDecoration enum, so a parameter array of
-    // ColorBgra colors can be input and converted to a SliderDecoration object containing the
-    // same ColorBgra colors
+    // Later sliders are decorated with a gradient of the given ColorBgra colors, kept in the
+    // ConfigureControls object
     public void SliderDecorationColors(params ColorBgra[] colors)
     {
       if (mode == Mode.Configure) configureControls.SliderDecorationColors(colors);
@@ -1152,10 +1149,9 @@ namespace UtensilsPDN
 
     protected void OnWindowHelpButtonClicked(IWin32Window owner, string helpContent)
     {
-      var hm = new HelpMenu();
       // The owner and helpContent arguments are not used; the menu is built from the static
       // fields.
-      hm.ShowMenu(this, TitleBarName, Icon, HelpMenuText, HelpMenuHeight);
+      new HelpMenu().ShowMenu(this, TitleBarName, Icon, HelpMenuText, HelpMenuHeight);
     }
 
     #endregion
