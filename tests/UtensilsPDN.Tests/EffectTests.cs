@@ -15,7 +15,7 @@ namespace UtensilsPDN.Tests
 	using Xunit;
 
 	/// <summary>
-	/// The jobs, run on the example's effect as the host drives it.
+	/// What the library does, run on the example's effect as the host drives it.
 	/// </summary>
 	public class EffectTests
 	{

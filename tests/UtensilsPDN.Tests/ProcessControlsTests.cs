@@ -10,7 +10,7 @@ namespace UtensilsPDN.Tests
 	using Xunit;
 
 	/// <summary>
-	/// The branches that the jobs rest on: every match rule, the check-box rules, Get mode for every
+	/// The branches that the effect rests on: every match rule, the check-box rules, Get mode for every
 	/// kind of control, and the Configure settings that last or apply once.
 	/// </summary>
 	public class ProcessControlsTests
